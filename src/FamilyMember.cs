@@ -87,7 +87,7 @@ public class FamilyMember : MonoBehaviour {
 		}
 		// The delayed calls let GameController, the player and characterEditor finish their own
 		// Start first.
-		Invoke ("UnRegisterForEvents", 0.25f);
+		Invoke ("RegisterForVolumeEvents", 0.25f);
 		Invoke ("UpdateTexture", 0.25f);
 		Invoke ("UpdateTatoo", 0.25f);
 	}
@@ -638,8 +638,19 @@ public class FamilyMember : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Goes after the nearest living enemy through Help, so Help's rules still decide.
+	/// </summary>
 	public void Hunt() {
-
+		Enemy nearest = null;
+		foreach (Enemy enemy in FindObjectsOfType<Enemy> ()) {
+			if (enemy.State != Constants.EnemyState.kEnemyDead && (nearest == null || Vector3.Distance (transform.position, enemy.transform.position) < Vector3.Distance (transform.position, nearest.transform.position))) {
+				nearest = enemy;
+			}
+		}
+		if (nearest != null) {
+			Help (0f, Vector3.zero, nearest.transform);
+		}
 	}
 
 	public void Stay() {
