@@ -26,15 +26,13 @@ namespace UnityEngine
 				ForEachLive(b => b.started, b => Send(b, "FixedUpdate"));
 				Physics.Simulate();
 				ForEachLive(b => b.started, b => Send(b, "Update"));
-				for (var due = Due(invokes, i => i.due); due.Count > 0; due = Due(invokes, i => i.due))
+				while (TakeDue(invokes, i => i.due, out var invoke))
 				{
-					invokes.Remove(due[0]);
-					if (due[0].target) Send(due[0].target, due[0].method);
+					if (invoke.target) Send(invoke.target, invoke.method);
 				}
-				for (var due = Due(destroys, d => d.due); due.Count > 0; due = Due(destroys, d => d.due))
+				while (TakeDue(destroys, d => d.due, out var destroy))
 				{
-					destroys.Remove(due[0]);
-					DestroyNow(due[0].obj);
+					DestroyNow(destroy.obj);
 				}
 			}
 		}
@@ -48,9 +46,12 @@ namespace UnityEngine
 			SceneManagement.SceneManager.builders.Clear();
 		}
 
-		static List<T> Due<T>(List<T> list, Func<T, double> due)
+		/// <summary>Takes out the earliest entry whose time has come.</summary>
+		static bool TakeDue<T>(List<T> list, Func<T, double> due, out T next)
 		{
-			return list.Where(i => due(i) <= now + 1e-4).OrderBy(due).Take(1).ToList();
+			List<T> ready = list.Where(i => due(i) <= now + 1e-4).OrderBy(due).Take(1).ToList();
+			next = ready.FirstOrDefault();
+			return ready.Count > 0 && list.Remove(next);
 		}
 
 		static void ForEachLive(Func<Behaviour, bool> when, Action<Behaviour> act)

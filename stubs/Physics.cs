@@ -134,19 +134,18 @@ namespace UnityEngine
 				if ((body.constraints & RigidbodyConstraints.FreezePositionZ) != 0) step.z = 0;
 				body.transform.position += step;
 			}
-			List<Collider> colliders = Colliders();
+			var colliders = Colliders().Select(c => (collider: c, body: c.attachedRigidbody, bounds: c.bounds)).ToList();
 			var current = new Dictionary<(int, int), (Collider a, Collider b)>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					Collider a = colliders[i], b = colliders[j];
-					Rigidbody bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
-					if (a.gameObject == b.gameObject || (!bodyA && !bodyB) || bodyA == bodyB || !a.bounds.Intersects(b.bounds)) continue;
-					current[(a.id, b.id)] = (a, b);
-					bool entered = !contacts.ContainsKey((a.id, b.id));
-					if (a.isTrigger || b.isTrigger) Both(a, b, entered ? "OnTriggerEnter" : "OnTriggerStay");
-					else if (entered) Both(a, b, "OnCollisionEnter");
+					var (a, b) = (colliders[i], colliders[j]);
+					if (a.collider.gameObject == b.collider.gameObject || (!a.body && !b.body) || a.body == b.body || !a.bounds.Intersects(b.bounds)) continue;
+					current[(a.collider.id, b.collider.id)] = (a.collider, b.collider);
+					bool entered = !contacts.ContainsKey((a.collider.id, b.collider.id));
+					if (a.collider.isTrigger || b.collider.isTrigger) Both(a.collider, b.collider, entered ? "OnTriggerEnter" : "OnTriggerStay");
+					else if (entered) Both(a.collider, b.collider, "OnCollisionEnter");
 				}
 			}
 			foreach (KeyValuePair<(int, int), (Collider a, Collider b)> left in contacts.Where(c => !current.ContainsKey(c.Key)))
