@@ -39,11 +39,8 @@ namespace UnityEngine
 		{
 			t = Mathf.Clamp01(t);
 			float ma = a.magnitude, mb = b.magnitude;
-			float cos = ma * mb > 0 ? Dot(a, b) / (ma * mb) : 1f;
-			if (cos > 0.99999f) return Lerp(a, b, t);
-			Vector3 axis = Cross(a, b);
-			if (axis.sqrMagnitude < 1e-10f) axis = Math.Abs(a.y) < ma * 0.9f ? Cross(a, up) : Cross(a, right);
-			float angle = (float)(Math.Acos(Math.Max(-1f, cos)) * 180 / Math.PI);
+			if (ma * mb == 0) return Lerp(a, b, t);
+			float angle = Quaternion.AngleBetween(a, b, out Vector3 axis);
 			return Quaternion.AngleAxis(angle * t, axis) * (a / ma) * (ma + (mb - ma) * t);
 		}
 
@@ -125,12 +122,18 @@ namespace UnityEngine
 
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
-			Vector3 a = from.normalized, b = to.normalized;
-			float cos = Vector3.Dot(a, b);
-			if (cos > 0.99999f) return identity;
-			Vector3 axis = Vector3.Cross(a, b);
+			float angle = AngleBetween(from, to, out Vector3 axis);
+			return AngleAxis(angle, axis);
+		}
+
+		/// <summary>The angle in degrees, and an axis, that turn direction a onto direction b.</summary>
+		internal static float AngleBetween(Vector3 a, Vector3 b, out Vector3 axis)
+		{
+			a = a.normalized;
+			b = b.normalized;
+			axis = Vector3.Cross(a, b);
 			if (axis.sqrMagnitude < 1e-10f) axis = Math.Abs(a.y) < 0.9f ? Vector3.Cross(a, Vector3.up) : Vector3.Cross(a, Vector3.right);
-			return AngleAxis((float)(Math.Acos(Math.Max(-1f, cos)) * 180 / Math.PI), axis);
+			return (float)(Math.Acos(Math.Clamp(Vector3.Dot(a, b), -1f, 1f)) * 180 / Math.PI);
 		}
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)

@@ -22,7 +22,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal bool isLive { get { return enabled && gameObject.activeInHierarchy && gameObject.inScene; } }
+		internal bool isLive { get { return enabled && gameObject.activeInHierarchy; } }
 		internal Vector3 WorldSize(Vector3 size) { return Vector3.Scale(size, Scale(transform)); }
 
 		static Vector3 Scale(Transform t)
