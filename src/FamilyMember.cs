@@ -502,7 +502,7 @@ public class FamilyMember : MonoBehaviour {
 			if (isCollision) {
 				if (hit.transform.tag.Equals ("Terrain") || hit.transform.tag.Equals("Water")) {
 					Quaternion newRot = Quaternion.FromToRotation (transform.up, hit.normal) * myTransform.rotation;
-					newRot.eulerAngles = new Vector3 (newRot.eulerAngles.x, newRot.eulerAngles.y, myTransform.rotation.z);
+					newRot.eulerAngles = new Vector3 (newRot.eulerAngles.x, newRot.eulerAngles.y, myTransform.eulerAngles.z);
 					myTransform.rotation = Quaternion.Lerp (myTransform.rotation, newRot, Time.deltaTime * 2f);
 				} else {
 					myTransform.localEulerAngles = new Vector3 (0f, myTransform.localEulerAngles.y, 0);

@@ -40,6 +40,7 @@ public class MiniQuest : MonoBehaviour {
 	{
 		if(!isQuestComplete)
 		{
+			CancelInvoke("CreateMiniMapItem");
 			DestroyMiniMapItem();
 
 			// The flag is set before listeners run, so a re-entrant call from a listener returns
