@@ -369,15 +369,15 @@ public class FamilyMember : MonoBehaviour {
 			state = Constants.FamilyMemberState.kFamilyMemberChangingDirection;
 		}
 		Vector3 hitPoint = myTransform.InverseTransformPoint (hit.transform.position);
-		Vector3 forwardDirection = Vector3.zero;
+		Vector3 sideDirection = Vector3.zero;
 		// The member sidesteps away from the side the obstacle is on: obstacle to the right moves
 		// it left.
 		if (hitPoint.x > 0f) {
-			forwardDirection = -myTransform.right;
+			sideDirection = -myTransform.right;
 		} else {
-			forwardDirection = myTransform.right;
+			sideDirection = myTransform.right;
 		}
-		myTransform.position = Vector3.Lerp (myTransform.position, myTransform.position + forwardDirection, Time.deltaTime * 5f);
+		myTransform.position = Vector3.Lerp (myTransform.position, myTransform.position + sideDirection, Time.deltaTime * 5f);
 	}
 
 	void GoBackHome() {
@@ -720,11 +720,11 @@ public class FamilyMember : MonoBehaviour {
 	}
 
 	public void UpdateTatoo() {
-		int textureIndex = Controller.GetTatooIndex (familyNumber);
+		int tatooIndex = Controller.GetTatooIndex (familyNumber);
 		for (int i = 0; i < meshRenderers.Length; i++) {
 			// The materials getter gives this renderer its own instances, so the tattoo changes
 			// only this member.
-			meshRenderers [i].materials [tatooMatIndex].mainTexture = GameController.SharedController().characterEditor.tatooTextures [textureIndex];
+			meshRenderers [i].materials [tatooMatIndex].mainTexture = GameController.SharedController().characterEditor.tatooTextures [tatooIndex];
 		}
 	}
 

@@ -11,9 +11,9 @@ public class FamilyUI : MonoBehaviour {
 
 	// Use this for initialization
 	void Awake () {
-		int quest = Controller.GetStoryNumber ();
+		int storyNumber = Controller.GetStoryNumber ();
 		// In story step 2 the panel is hidden regardless of unlock state.
-		if (quest == 2) {
+		if (storyNumber == 2) {
 			gameObject.SetActive (false);
 		} else {
 			progressBar = GetComponent<UIProgressBar> ();

@@ -292,13 +292,13 @@ public class QuestController : MonoBehaviour
     public void UpdateQuestTitleOnGamePlay(bool playSound)
     {
 
-        string temp = GetQuestString();
-        if (playSound && !string.IsNullOrEmpty(temp))
+        string questTitle = GetQuestString();
+        if (playSound && !string.IsNullOrEmpty(questTitle))
         {
             // The new quest sound is held 2.5 seconds; nothing plays when no title exists.
             Invoke("PlayNewQuestSound", 2.5f);
         }
-        GameController.SharedController().uiController.UpdateQuestTitle(temp);
+        GameController.SharedController().uiController.UpdateQuestTitle(questTitle);
     }
 
     void PlayNewQuestSound()
