@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class FamilyMember : MonoBehaviour {
@@ -102,15 +101,15 @@ public class FamilyMember : MonoBehaviour {
 	}
 
 	void RegisterForVolumeEvents() {
-		GameController.SharedController ().soundManager.AdjustVolume += new SoundManager.SoundDelegate (HandleAdjustVolume);
-		GameController.SharedController ().player.onHighSpeedStart += new Action (OnHighSpeedStart);
-		GameController.SharedController ().player.onHighSpeedEnd += new Action (OnHighSpeedEnd);
+		GameController.SharedController ().soundManager.AdjustVolume += HandleAdjustVolume;
+		GameController.SharedController ().player.onHighSpeedStart += OnHighSpeedStart;
+		GameController.SharedController ().player.onHighSpeedEnd += OnHighSpeedEnd;
 	}
 
 	void UnRegisterForEvents() {
-		GameController.SharedController ().soundManager.AdjustVolume -= new SoundManager.SoundDelegate (HandleAdjustVolume);
-		GameController.SharedController ().player.onHighSpeedStart -= new Action (OnHighSpeedStart);
-		GameController.SharedController ().player.onHighSpeedEnd -= new Action (OnHighSpeedEnd);
+		GameController.SharedController ().soundManager.AdjustVolume -= HandleAdjustVolume;
+		GameController.SharedController ().player.onHighSpeedStart -= OnHighSpeedStart;
+		GameController.SharedController ().player.onHighSpeedEnd -= OnHighSpeedEnd;
 	}
 
 	void HandleAdjustVolume(float volume) {
@@ -528,7 +527,7 @@ public class FamilyMember : MonoBehaviour {
 	}
 
 	void UnRegisterDelegate() {
-		GameController.SharedController ().MateKilled -= new GameController.MateDelegate (KillMate);
+		GameController.SharedController ().MateKilled -= KillMate;
 	}
 
 	void SetHelpingPosition () {
@@ -709,7 +708,7 @@ public class FamilyMember : MonoBehaviour {
 	public void RegisterDelegate () {
 		// Removing first keeps KillMate subscribed at most once however often this is called.
 		UnRegisterDelegate ();
-		GameController.SharedController().MateKilled += new GameController.MateDelegate (KillMate);
+		GameController.SharedController().MateKilled += KillMate;
 	}
 
 	public void UpdateTexture() {

@@ -96,7 +96,7 @@ public class MiniQuest : MonoBehaviour {
 		// With no prefab or icon, no map item is made and DestroyMiniMapItem does nothing.
 		if(miniMapGraphicPrefab != null && miniMapIcon != null)
 		{
-			mapItem 							= (bl_MiniMapItem) gameObject.AddComponent(typeof(bl_MiniMapItem));
+			mapItem 							= gameObject.AddComponent<bl_MiniMapItem>();
 			mapItem.GraphicPrefab 				= miniMapGraphicPrefab;
 			mapItem.Icon 						= miniMapIcon;
 			mapItem.Size 						= 10f;

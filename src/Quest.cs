@@ -135,7 +135,7 @@ public class Quest : MonoBehaviour {
 	{
 		if(miniMapGraphicPrefab != null && miniMapIcon != null)
 		{
-			mapItem 							= (bl_MiniMapItem) gameObject.AddComponent(typeof(bl_MiniMapItem));
+			mapItem 							= gameObject.AddComponent<bl_MiniMapItem>();
 			mapItem.GraphicPrefab 				= miniMapGraphicPrefab;
 			mapItem.Icon 						= miniMapIcon;
 			mapItem.Size 						= 10f;
