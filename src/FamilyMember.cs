@@ -220,8 +220,7 @@ public class FamilyMember : MonoBehaviour {
 		} else if (state == Constants.FamilyMemberState.kFamilyMemberChangingDirection) {
 			if (targetTransform) {
 				if (targetTransform.gameObject.activeSelf) {
-					bool isHealthZero = targetTransform.GetComponent<Enemy> ().IsHealthZero;
-					if (isHealthZero) {
+					if (targetTransform.GetComponent<Enemy> ().IsHealthZero) {
 						BecomeIdle (true);
 					}
 				} else {
@@ -333,8 +332,7 @@ public class FamilyMember : MonoBehaviour {
 								SetGroundedPos ();
 							}
 							if (targetTransform.gameObject.activeSelf) {
-								bool isHealthZero = targetTransform.GetComponent<Enemy> ().IsHealthZero;
-								if (isHealthZero) {
+								if (targetTransform.GetComponent<Enemy> ().IsHealthZero) {
 									BecomeIdle (true);
 								}
 							} else {
@@ -350,8 +348,7 @@ public class FamilyMember : MonoBehaviour {
 			state = prevState;
 		} else if (targetTransform) {
 			if (targetTransform.gameObject.activeSelf) {
-				bool isHealthZero = targetTransform.GetComponent<Enemy> ().IsHealthZero;
-				if (isHealthZero) {
+				if (targetTransform.GetComponent<Enemy> ().IsHealthZero) {
 					BecomeIdle (true);
 				}
 			} else {
