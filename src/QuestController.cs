@@ -26,12 +26,12 @@ public class QuestController : MonoBehaviour
         // questDetails must have been filled by SetupQuestData first, or this loop throws.
         for (int i = 0; i < questDetails.Length; i++)
         {
-            QuestSlot tempSlot = Instantiate(slotPrefab);
-            tempSlot.transform.parent = slotsParent;
-            tempSlot.transform.localScale = Vector3.one;
-            tempSlot.transform.localPosition = new Vector3(tempSlot.transform.localPosition.x, tempSlot.transform.localPosition.y, 0);
-            tempSlot.Init(questDetails[i].questTitle, i, storyNumber);
-            tempSlot.OnSelectAction += OnSelectQuestSlot;
+            QuestSlot slot = Instantiate(slotPrefab);
+            slot.transform.parent = slotsParent;
+            slot.transform.localScale = Vector3.one;
+            slot.transform.localPosition = new Vector3(slot.transform.localPosition.x, slot.transform.localPosition.y, 0);
+            slot.Init(questDetails[i].questTitle, i, storyNumber);
+            slot.OnSelectAction += OnSelectQuestSlot;
         }
 
         headerText.text = storyController.GetStoryTitle(storyNumber);
@@ -226,10 +226,10 @@ public class QuestController : MonoBehaviour
     public void SetupQuestData()
     {
         int currentStoryNumber = Controller.GetStoryNumber();
-        string tempPath = "Stories/" + currentStoryNumber;
+        string storyPath = "Stories/" + currentStoryNumber;
 
         // Quest order follows what Resources.LoadAll returns for this folder.
-        Quest[] quests = Resources.LoadAll<Quest>(tempPath);
+        Quest[] quests = Resources.LoadAll<Quest>(storyPath);
         questDetails = new QuestDetails[quests.Length];
         for (int i = 0; i < questDetails.Length; i++)
         {
